@@ -11,7 +11,6 @@ using torneTec.Veos.Common.Libraries.BuilderCore.IO;
 using torneTec.Veos.Common.Libraries.BuilderCore.Messages;
 using torneTec.Veos.Common.Libraries.BuilderTypes;
 using torneTec.Veos.Common.Libraries.BuilderTypes.Build;
-using torneTec.Veos.Common.Libraries.BuilderTypes.Exceptions;
 using torneTec.Veos.Common.Libraries.BuilderTypes.IO;
 using torneTec.Veos.Common.Libraries.BuilderTypes.Messages;
 using torneTec.Veos.Common.Libraries.TargetLinkSymbolTableParser;
