@@ -33,13 +33,14 @@ namespace torneTec.Veos.Common.Libraries.TargetLinkSymbolTableParser
         private class ParserEngine : IParserEngine
         {
             /// <summary>
-            /// The folder the parser runs in; a relative download file path is taken from it.
+            /// The folder the parser runs in, set by its caller; the download file comes with its full
+            /// path, so this stand-in needs nothing from it.
             /// </summary>
             public string WorkingDirectory { get; set; }
 
             public void ParseSymbolTable(IFileDescriptor downloadFile, ITsmConfiguration configuration, IEnumerable<ICodeFileDescriptor> codeFiles)
             {
-                string path = Path.Combine(WorkingDirectory ?? string.Empty, downloadFile.FullPath);
+                string path = downloadFile.FullPath;
                 if (!File.Exists(path))
                 {
                     throw new FileNotFoundException("Download file not found: " + path, path);
