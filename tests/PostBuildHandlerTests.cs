@@ -181,6 +181,14 @@ namespace BuildManager.Tests
 
             Assert.Equal("ID=1\nX" + Environment.NewLine, File.ReadAllText(Build("Mod.map")));
             Assert.Equal("X", File.ReadAllText(Build("Mod.map.bak")));
+
+            // A map file that can't be read is left as it is.
+            using (new FileStream(Build("Mod.map"), FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                PostBuildHandler.SetMapFileIdentifier(builder, buildDir);
+            }
+            Assert.Equal("ID=1\nX" + Environment.NewLine, File.ReadAllText(Build("Mod.map")));
+            Assert.Contains("Warning BuildManager 99-1100-30", output.ToString());
         }
 
         [Fact]

@@ -544,10 +544,14 @@ namespace torneTec.Veos.Common.Components.BuildManager.Internal
                 customFileContent = ReadFile(targetBuilder, customMapFileHeader);
                 createdFileContent = ReadFile(targetBuilder, createdMapFilePath);
 
+                // ReadFile returns null on failure; then the map file is left as it is.
+                if (customFileContent == null || createdFileContent == null)
+                {
+                    return;
+                }
+
                 // The header's trailing whitespace is trimmed and exactly one "\n" joins the two
-                // parts. For example, header "ID=1\r\n\r\n" and map "X" give "ID=1\nX". ReadFile
-                // returns null on failure, which is merged as empty text, so the merge goes ahead
-                // even when a read failed.
+                // parts. For example, header "ID=1\r\n\r\n" and map "X" give "ID=1\nX".
                 createdFileContent = String.Format("{0}\n{1}", (customFileContent ?? String.Empty).TrimEnd(), createdFileContent ?? String.Empty);
 
                 // The built map is moved to "<map>.bak" before anything is written. If that move
