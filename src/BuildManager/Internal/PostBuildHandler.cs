@@ -552,7 +552,7 @@ namespace torneTec.Veos.Common.Components.BuildManager.Internal
 
                 // The header's trailing whitespace is trimmed and exactly one "\n" joins the two
                 // parts. For example, header "ID=1\r\n\r\n" and map "X" give "ID=1\nX".
-                createdFileContent = String.Format("{0}\n{1}", (customFileContent ?? String.Empty).TrimEnd(), createdFileContent ?? String.Empty);
+                createdFileContent = String.Format("{0}\n{1}", customFileContent.TrimEnd(), createdFileContent);
 
                 // The built map is moved to "<map>.bak" before anything is written. If that move
                 // fails, the original map stays untouched and no merge happens.
