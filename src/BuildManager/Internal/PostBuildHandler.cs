@@ -509,12 +509,12 @@ namespace torneTec.Veos.Common.Components.BuildManager.Internal
             if (tsmConfiguration != null && String.Equals(tsmConfiguration.Compiler, MicrosoftCompilerName, StringComparison.InvariantCultureIgnoreCase))
             {
                 // Add MSVC debugging symbols files for define them to be copied to the target code files directory.
-                String[] codeCoverageCustomFiles = Directory.GetFiles(buildDataDirectory, MsvcDbgSymbolsSearchPattern);
-                if (codeCoverageCustomFiles != null && codeCoverageCustomFiles.Any())
+                String[] debugSymbolFiles = Directory.GetFiles(buildDataDirectory, MsvcDbgSymbolsSearchPattern);
+                if (debugSymbolFiles != null && debugSymbolFiles.Any())
                 {
-                    foreach (String codeCoverageCustomFile in codeCoverageCustomFiles)
+                    foreach (String debugSymbolFile in debugSymbolFiles)
                     {
-                        AppendCustomFile(result, buildDataDirectory, codeCoverageCustomFile);
+                        AppendCustomFile(result, buildDataDirectory, debugSymbolFile);
                     }
                 }
             }
