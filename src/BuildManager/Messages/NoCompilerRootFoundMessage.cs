@@ -17,7 +17,7 @@ namespace torneTec.Veos.Common.Components.BuildManager.Messages
             AddParameter(compilerName);
             // A null version becomes an empty string, so the message always carries two
             // parameters: name first, version second.
-            AddParameter(compilerVersion is object ? compilerVersion.ToString() : string.Empty);
+            AddParameter(compilerVersion != null ? compilerVersion.ToString() : string.Empty);
         }
     }
 }
