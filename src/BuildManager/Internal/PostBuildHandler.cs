@@ -537,12 +537,9 @@ namespace torneTec.Veos.Common.Components.BuildManager.Internal
             // submitted.
             if (File.Exists(customMapFileHeader) && File.Exists(createdMapFilePath))
             {
-                string customFileContent = null;
-                string createdFileContent = null;
-
                 // read the contents
-                customFileContent = ReadFile(targetBuilder, customMapFileHeader);
-                createdFileContent = ReadFile(targetBuilder, createdMapFilePath);
+                string customFileContent = ReadFile(targetBuilder, customMapFileHeader);
+                string createdFileContent = ReadFile(targetBuilder, createdMapFilePath);
 
                 // ReadFile returns null on failure; then the map file is left as it is.
                 if (customFileContent == null || createdFileContent == null)
