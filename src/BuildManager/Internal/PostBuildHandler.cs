@@ -180,7 +180,7 @@ namespace torneTec.Veos.Common.Components.BuildManager.Internal
             var tsmDir = tmdAccess.SimFiles.GetTsmSimFilesSpecificDirectory(targetBuilder.TsmConfiguration);
             // The identifier file name is matched case-insensitively in the TSM-specific sim files
             // directory. FirstOrDefault gives null when it is absent.
-            var customMapFile = tsmDir.ListFiles(@file => String.Equals(@file.Name, "TsmIdentifier.map", StringComparison.InvariantCultureIgnoreCase))
+            var customMapFile = tsmDir.ListFiles(file => String.Equals(file.Name, "TsmIdentifier.map", StringComparison.InvariantCultureIgnoreCase))
                               .FirstOrDefault();
 
             // Without an identifier file the build's map file is left exactly as produced.
